@@ -45,6 +45,11 @@ public class ConstData : MonoBehaviour {
 
 	public static int SHOW_HELP_BUTTON_NUM = 3;
 
+	// Daily challenge: coins per level, recorded days per reward span, coins per span.
+	public static int DC_LEVEL_COINS = 10;
+	public static int DC_REWARD_DAYS = 7;
+	public static int DC_REWARD_COINS = 100;
+
 	/// <summary>
 	/// Grows by one coin per ceiling of 0.3 per level, e.g. level 1 gives 999 + 1 = 1000.
 	/// </summary>

@@ -29,13 +29,13 @@ public class IAPManager : IStoreListener
             ProductType pt = ProductType.Consumable;
             switch (type)
             {
-                case ShopItemType.Coin:
+                case ShopItemType.Coins:
                     pt = ProductType.Consumable;
                     break;
-                case ShopItemType.RemoveAD:
+                case ShopItemType.NoAds:
                     pt = ProductType.NonConsumable;
                     break;
-                case ShopItemType.Track:
+                case ShopItemType.WatchAds:
                     continue;
                 case ShopItemType.StarterKit:
                     pt = ProductType.NonConsumable;
@@ -43,7 +43,7 @@ public class IAPManager : IStoreListener
             }
 
 
-            if (type != ShopItemType.Track)
+            if (type != ShopItemType.WatchAds)
             {
                 XLogger.Log("IAPManager  Construction ConstData.Shop_Items [i].shopId" + item.shopId);
                 builder.AddProduct(item.shopId, pt,
@@ -124,7 +124,7 @@ public class IAPManager : IStoreListener
             if (item.shopId == productId)
             {
                 string msg = LanguageSetting.Inst.PurchaseSuccessful + "\n" + LanguageSetting.Inst.TranslateCommodity(item.displayName);
-                if (item.type == ShopItemType.Coin)
+                if (item.type == ShopItemType.Coins)
                 {
                     OverallScript.self.AddCoin(item.value1, true);
                     OverallScript.self.uis.ShowInfo(msg);
@@ -136,7 +136,7 @@ public class IAPManager : IStoreListener
                     AnalyticManager.self.RecordShop(item.cost, "coin" + item.cost);
                     AnalyticManager.self.RecordCoinBought(item.value1, "coin" + item.cost);
                 }
-                else if (item.type == ShopItemType.RemoveAD)
+                else if (item.type == ShopItemType.NoAds)
                 {
                     OverallScript.self.BuyNoAds();
                     OverallScript.self.uis.ShowInfo(msg);

@@ -150,13 +150,13 @@ public class LanguageSetting : XScriptableObject
         // are passed to ShopItemData as they stand.
         TotalShopItem = new ShopItemData[]
         {
-             new ShopItemData("item06", string.Empty, 6, "Starter Special", 4.99f, 3000, ShopItemType.Commodity, 0, 0, LanguageSuffix),
-                new ShopItemData("WATCH ADS", string.Empty, 6, "-", 0, 0, ShopItemType.Vedio, 0, 0, LanguageSuffix),
+             new ShopItemData("item06", string.Empty, 6, "Starter Special", 4.99f, 3000, ShopItemType.StarterKit, 0, 0, LanguageSuffix),
+                new ShopItemData("WATCH ADS", string.Empty, 6, "-", 0, 0, ShopItemType.WatchAds, 0, 0, LanguageSuffix),
             new ShopItemData("item01", string.Empty, 0, "240", 0.99f, 240, ShopItemType.Coins, 0, 0, LanguageSuffix),
             new ShopItemData("item02", string.Empty, 1, "600", 1.99f, 600, ShopItemType.Coins, 0, 24, LanguageSuffix),
             new ShopItemData("item03", string.Empty, 2, "1500", 4.99f, 1500, ShopItemType.Coins, 2, 39, LanguageSuffix),
             new ShopItemData("item05", string.Empty, 4, "7000", 19.99f, 7000, ShopItemType.Coins, 1, 73, LanguageSuffix),
-           new ShopItemData("item00", "item0", 5, "No Ads", 1.99f, 0, ShopItemType.AdRemove, 0, 0, LanguageSuffix),
+           new ShopItemData("item00", "item0", 5, "No Ads", 1.99f, 0, ShopItemType.NoAds, 0, 0, LanguageSuffix),
         };
 
     }

@@ -30,7 +30,7 @@ public class PopupRewardAdDone : PopupBase
 
         Hide(0.5f);
 
-        (OverallScript.self.uis.popups[(int)UIPopup.Shop] as PopupShop).RefreshState();
+        (OverallScript.self.uis.popups[(int)UIPopup.SHOP] as PopupShop).RefreshState();
         RewardLabel.text = string.Format("x{0}", DataTable.Inst.VedioReward);
     }
 

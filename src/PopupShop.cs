@@ -31,7 +31,7 @@ public class PopupShop : PopupBase
             ShopItemData data = LanguageSetting.Inst.TotalShopItem[i];
             // Starter-kit entries use the derived template, so GetComponent<ShopItem> returns
             // ShopItemStarterKit and its Set override runs.
-            if (data.type == ShopItemType.PackageStarterKit)
+            if (data.type == ShopItemType.StarterKit)
             {
                 GameObject go = Instantiate(tp_item_starter.gameObject, container);
                 go.gameObject.SetActive(true);

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using MiniJSON;
 
 /// <summary>
 /// Weighted pick of an index. Weights 1 and 3 give index 0 a 25% chance and index 1 a 75% chance,

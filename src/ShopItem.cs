@@ -43,7 +43,7 @@ public class ShopItem : MonoBehaviour
         msp_icon.GetComponent<Image>().SetNativeSize();
         coin_sp.SetActive(false);
 
-        if (itemData.type == ShopItemType.RemoveAd)
+        if (itemData.type == ShopItemType.NoAds)
         {
            gameObject.SetActive(true);
             // Remove-ads stays hidden while the starter kit is offered or when no-ads is already
@@ -63,7 +63,7 @@ public class ShopItem : MonoBehaviour
                 btn.gameObject.SetActive(true);
             }
         }
-        else if (itemData.type == ShopItemType.WatchAdForCoin)
+        else if (itemData.type == ShopItemType.WatchAds)
         {
             coin_sp.SetActive(true);
             isVideoAdForCoin = true;
@@ -100,7 +100,7 @@ public class ShopItem : MonoBehaviour
 
     private void OnClick()
     {
-        if (itemData.type != ShopItemType.WatchAdForCoin)
+        if (itemData.type != ShopItemType.WatchAds)
         {
             OverallScript.self.iap.Purchase(itemData.shopId);
         }

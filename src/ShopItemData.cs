@@ -18,7 +18,7 @@ public struct ShopItemData {
 	public int recommnadType;
 	public int more;
 
-	public ShopItemData(string shopId_, string shopIdIOS_, int ind_, string displayName_, float cost_, int value1_, ShopItemType type_, int reco_=0, int more_=0) {
+	public ShopItemData(string shopId_, string shopIdIOS_, int ind_, string displayName_, float cost_, int value1_, ShopItemType type_, int reco_=0, int more_=0, string languageSuffix_="") {
 		// Store ids are always the package name plus a dot plus the given suffix.
 		shopId = ConstData.PkgNam + "." + shopId_;
 		// An empty iOS id reuses the full Android id, so it is not prefixed a second time.

@@ -25,7 +25,7 @@ public class ShopItemStarterKit : ShopItem
         btn.onClick.RemoveAllListeners();
         btn.onClick.AddListener(OnClick);
 
-        if (itemData.type == ShopItemType.PackageStarterKit)
+        if (itemData.type == ShopItemType.StarterKit)
         {
             bool okToShow = ShowStarterKit();
             gameObject.SetActive(okToShow);
@@ -100,7 +100,7 @@ public class ShopItemStarterKit : ShopItem
 
     private void OnClick()
     {
-        if (itemData.type == ShopItemType.PackageStarterKit)
+        if (itemData.type == ShopItemType.StarterKit)
         {
             OverallScript.self.iap.Purchase(itemData.shopId);
         }
