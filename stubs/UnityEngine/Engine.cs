@@ -236,7 +236,7 @@ namespace UnityEngine
         {
             behaviours.Remove(mb);
             coroutines.RemoveAll(c => c.owner == mb);
-            timers.RemoveAll(t => t.owner == mb);
+            timers.RemoveAll(t => ReferenceEquals(t.owner, mb));
         }
 
         internal static GameObject NewChild(Transform parent, string name)
@@ -258,13 +258,15 @@ namespace UnityEngine
             return c;
         }
 
+#pragma warning disable SYSLIB0050 // [NonSerialized] is how Unity scripts mark fields the serializer skips.
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
             for (Type t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(AllInstance))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.Attributes.HasFlag(FieldAttributes.NotSerialized) && !f.IsInitOnly && !f.IsLiteral)
                         yield return f;
         }
+#pragma warning restore SYSLIB0050
 
         static bool IsBlankable(Type t)
         {
@@ -332,6 +334,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             suspended++;
             GameObject copy = CopyTree(source, map);
+            copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform))
                     foreach (FieldInfo f in SerializedFields(from.GetType()))

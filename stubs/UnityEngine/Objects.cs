@@ -87,6 +87,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (type.IsInstanceOfType(ownTransform)) return ownTransform;
             var created = new List<GameObject>();
             Component c = Engine.Attach(this, type, created, 0);
             if (Engine.loading) return c;
@@ -171,8 +172,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1, null); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddTimer(this, methodName, time, repeatRate, null); }
-        public void CancelInvoke() { Engine.timers.RemoveAll(t => t.owner == this); }
-        public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => t.owner == this && t.methodName == methodName); }
+        public void CancelInvoke() { Engine.timers.RemoveAll(t => ReferenceEquals(t.owner, this)); }
+        public void CancelInvoke(string methodName) { Engine.timers.RemoveAll(t => ReferenceEquals(t.owner, this) && t.methodName == methodName); }
     }
 
     public class ScriptableObject : Object
