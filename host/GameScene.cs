@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mgr;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class GameScene
@@ -52,6 +53,18 @@ public class GameScene
             if (m != null) m.Invoke(mb, null);
         }
         PlayerPrefs.Save();
+    }
+
+    /// <summary>Pointer events ("down", "drag", "up") at a screen point, to the active game panel.</summary>
+    public void Pointer(string kind, Vector2 position)
+    {
+        var data = new PointerEventData { position = position };
+        MonoBehaviour panel = new MonoBehaviour[] { overall.mainGame, overall.gridGame, overall.pvpGame }
+            .FirstOrDefault(p => p.gameObject.activeInHierarchy);
+        if (panel == null) throw new ArgumentException("no game panel is active");
+        if (kind == "down") ((IPointerDownHandler)panel).OnPointerDown(data);
+        else if (kind == "drag") ((IDragHandler)panel).OnDrag(data);
+        else ((IPointerUpHandler)panel).OnPointerUp(data);
     }
 
     static GameObject Child(string name, Transform parent, bool active = true)

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -63,7 +62,7 @@ public static class Program
             case "down":
             case "drag":
             case "up":
-                Pointer(words[0], new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
+                scene.Pointer(words[0], new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
                 break;
             case "key":
                 Input.Press(Enum.Parse<KeyCode>(words[1], true));
@@ -144,7 +143,7 @@ public static class Program
     static void Call(string target, string[] args)
     {
         string[] parts = target.Split('.');
-        MonoBehaviour instance = scene.canvas.GetComponentsInChildren<MonoBehaviour>()
+        MonoBehaviour instance = scene.canvas.GetComponentsInChildren<MonoBehaviour>(true)
             .Where(mb => mb.GetType().Name == parts[0])
             .OrderByDescending(mb => mb.gameObject.activeInHierarchy)
             .FirstOrDefault();
@@ -164,17 +163,5 @@ public static class Program
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type == typeof(char)) return text[0];
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-    }
-
-    /// <summary>Pointer events at a screen point, to the active game panel.</summary>
-    static void Pointer(string kind, Vector2 position)
-    {
-        var data = new PointerEventData { position = position };
-        MonoBehaviour panel = new MonoBehaviour[] { scene.overall.mainGame, scene.overall.gridGame, scene.overall.pvpGame }
-            .FirstOrDefault(p => p.gameObject.activeInHierarchy);
-        if (panel == null) throw new ArgumentException("no game panel is active");
-        if (kind == "down") ((IPointerDownHandler)panel).OnPointerDown(data);
-        else if (kind == "drag") ((IDragHandler)panel).OnDrag(data);
-        else ((IPointerUpHandler)panel).OnPointerUp(data);
     }
 }

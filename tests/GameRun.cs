@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +38,78 @@ public class GameRun
     public void Wait(float seconds)
     {
         Engine.Run(seconds);
+    }
+
+    /// <summary>Saves the profile as the game does (five frames later), then starts the program again.</summary>
+    public void SaveAndRestart()
+    {
+        Profile.SaveGame();
+        Wait(0.5f);
+        Restart();
+    }
+
+    /// <summary>Sets the furthest completed level, so the next level to play is the one after it.</summary>
+    public void SetProgress(int picker, int pack, int level)
+    {
+        Profile.comp_picker = picker;
+        Profile.comp_pack = pack;
+        Profile.comp_level = level;
+        SaveAndRestart();
+    }
+
+    public PopupBase Popup(int index)
+    {
+        return UI.popups[index];
+    }
+
+    public bool Showing(int popup)
+    {
+        return UI.list_active_popup.Contains(UI.popups[popup]);
+    }
+
+    /// <summary>The letters of the active game panel, by their place on screen.</summary>
+    public List<Letter> Letters()
+    {
+        MonoBehaviour panel = new MonoBehaviour[] { Overall.mainGame, Overall.gridGame, Overall.pvpGame }.First(p => p.gameObject.activeInHierarchy);
+        return panel.GetComponentsInChildren<Letter>().Where(l => l.name.EndsWith("(Clone)")).ToList();
+    }
+
+    /// <summary>Swipes the word over the letters of the active game panel: down, drag, up.</summary>
+    public void Swipe(string word)
+    {
+        List<Letter> free = Letters();
+        var points = new List<Vector2>();
+        foreach (char c in word)
+        {
+            Letter letter = free.First(l => l.letter == c);
+            free.Remove(letter);
+            points.Add(letter.transform.position);
+        }
+        scene.Pointer("down", points[0]);
+        foreach (Vector2 p in points.Skip(1)) scene.Pointer("drag", p);
+        scene.Pointer("up", points[points.Count - 1]);
+    }
+
+    public SD_Level CurrentLevel()
+    {
+        return StaticData.self.TryGetLevel(Overall.cur_picker, Overall.cur_pack, Overall.cur_level);
+    }
+
+    /// <summary>Starts the next level as the Continue button of the main menu does, behind the cover.</summary>
+    public void ContinuePlay()
+    {
+        UI.OnBtn_ContinuePlay();
+        Wait(3);
+    }
+
+    /// <summary>Swipes every answer of the current level a second apart, then waits for the level-complete popup.</summary>
+    public void SolveLevel()
+    {
+        foreach (string word in CurrentLevel().answers.ToList())
+        {
+            Swipe(word);
+            Wait(1);
+        }
+        Wait(2);
     }
 }

@@ -107,17 +107,18 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
-            Collect(transform, result);
+            Collect(transform, result, includeInactive);
             return result.ToArray();
         }
 
-        static void Collect<T>(Transform t, List<T> result)
+        static void Collect<T>(Transform t, List<T> result, bool includeInactive)
         {
+            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             result.AddRange(t.gameObject.components.OfType<T>());
-            foreach (Transform child in t.children) Collect(child, result);
+            foreach (Transform child in t.children) Collect(child, result, includeInactive);
         }
     }
 
@@ -127,7 +128,7 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
     }
 
     public class Behaviour : Component
