@@ -207,7 +207,7 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale, d = p - position;
-            return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z);
+            return new Vector3(d.x / s.x, d.y / s.y, d.z / s.z);
         }
 
         public void SetParent(Transform p) { SetParent(p, true); }
