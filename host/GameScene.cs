@@ -187,6 +187,8 @@ public class GameScene
         game.answerGroup = Sized<AnswerGroup>("answerGroup", game.transform, 250, 900, 600);
         game.letter_container = Sized<RectTransform>("letter_container", game.transform, -500, 500, 500);
         game.tp_letter = LetterTemplate(game.letter_container);
+        // The near-end alert label sits on its own panel, which the game shows and hides.
+        game.AlertLabel = Add<Text>("AlertLabel", Child("Alert", game.transform).transform);
         // Each progress bar sits in its own seat with the Name, t_center and crown beside it.
         game.PlayerProgress = Enumerable.Range(0, 4).Select(i => Add<Image>("progress", Child("Seat" + i, game.transform).transform)).ToList();
         return game;
