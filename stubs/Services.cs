@@ -1,7 +1,7 @@
 // Stand-ins for the outside services: UTNotifications (keeps what is scheduled; received or
 // clicked notifications are raised by a call), GameAnalyticsSDK (records each event and logs it),
-// AdinCube (records banner and interstitial calls; a rewarded video that is shown completes at
-// once) and UniShare (the callback the game subscribes to).
+// AdinCube (loads a banner once started, records banner and interstitial calls; a rewarded
+// video that is shown completes at once) and UniShare (the callback the game subscribes to).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -90,7 +90,12 @@ public static class AdinCube
         Debug.Log("AdinCube " + call);
     }
 
-    public static void SetAndroidAppKey(string key) { Record("SetAndroidAppKey"); }
+    /// <summary>The network starts: a banner is loaded by the end of the next frame.</summary>
+    public static void SetAndroidAppKey(string key)
+    {
+        Record("SetAndroidAppKey");
+        Engine.Defer(AdinCubeBannerEventManager.RaiseLoaded);
+    }
 
     public static class Interstitial
     {
@@ -136,8 +141,7 @@ public static class AdinCubeBannerEventManager
 {
     public static event Action OnAdLoaded;
     internal static void Reset() { OnAdLoaded = null; }
-    /// <summary>Raised by a test or the start: the ad network has a banner.</summary>
-    public static void RaiseLoaded() { OnAdLoaded?.Invoke(); }
+    internal static void RaiseLoaded() { OnAdLoaded?.Invoke(); }
 }
 
 public class UniShare : MonoBehaviour
