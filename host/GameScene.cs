@@ -137,6 +137,12 @@ public class GameScene
             uis.popups.Add((PopupBase)Child(popupNames[i], popupRoot, false).AddComponent(popupTypes[i]));
         }
 
+        // A line of the hidden-word book holds up to four words.
+        var book = (Popup_ExtraWordBook)uis.popups[(int)UIPopup.ExtraWordBook];
+        var line = Add<ExtraBook_LineItem>("tp_wordItem", book.transform);
+        line.items = new List<Text>(new Text[4]);
+        book.tp_wordItem = line.gameObject;
+
         overall.NoticeManager = Add<NotificationMgr>("NotificationMgr", root);
         overall.NoticeManager.settingPanel = (PopupSetting)uis.popups[3];
 

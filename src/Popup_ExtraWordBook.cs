@@ -144,7 +144,6 @@ public class Popup_ExtraWordBook : PopupBase
             var word = res[index];
             if (OverallScript.self.profile.extra_words.Contains(word))
             {
-                found++;
                 hasFound = true;
             }
             else
@@ -156,7 +155,7 @@ public class Popup_ExtraWordBook : PopupBase
             }
 
             // False means the line is full. A new line is then created and the same word is
-            // retried, so index advances only after a word is placed.
+            // retried, so index and the found count advance only after a word is placed.
             bool res2 = cur_line.AddWord(word, hasFound);
             if (!res2)
             {
@@ -165,6 +164,7 @@ public class Popup_ExtraWordBook : PopupBase
             }
             else
             {
+                if (hasFound) found++;
                 index++;
             }
 

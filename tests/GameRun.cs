@@ -57,6 +57,13 @@ public class GameRun
         SaveAndRestart();
     }
 
+    /// <summary>A key press, handled in the next frame (Escape is the back button).</summary>
+    public void Key(KeyCode key)
+    {
+        Input.Press(key);
+        Engine.Step();
+    }
+
     public PopupBase Popup(int index)
     {
         return UI.popups[index];
