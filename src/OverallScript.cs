@@ -84,11 +84,13 @@ public class OverallScript : XMonoBehaviour
 
         sdata = XScriptableObject.Create<StaticData>();
         profile = XScriptableObject.Create<Profile>();
+        // The levels are parsed before the profile loads, since an old packed save looks its level
+        // up in them; a purchased profile then switches to its own word file.
+        sdata.Init();
         // The profile has to be loaded before NoticeManager.Init and SetMuteSound/SetMuteMusic,
         // since those read its flags.
         profile.TryLoadGame_Merge();
-
-        sdata.Init();
+        if (profile.HasPurchased) sdata.ParseLevelJson();
 
 
 

@@ -23,7 +23,8 @@ public class StaticData : wuxingogo.Runtime.XScriptableObject
     }
 
     /// <summary>
-    /// ParseLevelJson reads the profile, so the profile must be loaded before Init.
+    /// ParseLevelJson reads the profile's purchase flag; OverallScript parses again once a purchased
+    /// profile has loaded.
     /// </summary>
     public void Init()
     {

@@ -16,10 +16,16 @@ public class GameRun
     public readonly string prefsDir;
     public GameScene scene;
 
-    public GameRun()
+    /// <summary>A first start, from a save of these PlayerPrefs keys when given.</summary>
+    public GameRun(Dictionary<string, string> prefs = null)
     {
         prefsDir = Path.Combine(Path.GetTempPath(), "wordgame-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", prefsDir);
+        if (prefs != null)
+        {
+            Directory.CreateDirectory(prefsDir);
+            File.WriteAllText(Path.Combine(prefsDir, "playerprefs.json"), System.Text.Json.JsonSerializer.Serialize(prefs));
+        }
         Restart();
     }
 
