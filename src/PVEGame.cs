@@ -686,9 +686,8 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
         {
             level_completed = true;
             user_control = false;//false control
-            bool isNew = OverallScript.self.CompleteLevel();
-
-            StartCoroutine(Proc_LevelComplete(isNew));
+            // A PVP round is not a campaign level: finishing it leaves the campaign progress alone.
+            StartCoroutine(Proc_LevelComplete(true));
 
             AnalyticManager.self.SetPVPComplete();
             return true;

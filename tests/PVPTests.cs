@@ -57,7 +57,11 @@ public class PVPTests
         lobby.PlayerAddPhiz(2);
         lobby.PlayerAddPhiz(3);
         lobby.OnClickSendBtn();
-        Assert.Equal(2, lobby.playerInfo[lobby.PlayerIndex].transform.Find("Bubble").childCount);
+        Transform bubble = lobby.playerInfo[lobby.PlayerIndex].transform.Find("Bubble");
+        Assert.Equal(2, bubble.childCount);
+        Assert.Equal(1, bubble.GetComponent<CanvasGroup>().alpha);
+        run.Wait(3.5f);
+        Assert.Equal(0, bubble.GetComponent<CanvasGroup>().alpha);
 
         List<ComputerPlayer> players = WaitForMatch(run);
         Assert.Equal(4, players.Count);
@@ -67,13 +71,13 @@ public class PVPTests
 
         SD_Level level = StaticData.self.PVPLevels.First(l => string.Concat(l.all_letters.OrderBy(c => c)) == string.Concat(run.Letters().Select(x => x.letter).OrderBy(c => c)));
         foreach (string word in level.answers) run.Swipe(word);
-        coins = run.Profile.coins;
         run.Wait(1);
 
         PVPResultPanel result = run.Overall.pvpGame.resultPanel;
         Assert.True(result.gameObject.activeInHierarchy);
         Assert.Equal(LanguageSetting.Inst.PVPSuccess, result.ResultLabel.text);
-        Assert.Equal(coins + Data.DataTable.Inst.PVPTotalReward, run.Profile.coins);
+        Assert.Equal(coins - Data.DataTable.Inst.PVPCost + Data.DataTable.Inst.PVPTotalReward, run.Profile.coins);
+        Assert.Equal(-1, run.Profile.comp_level);
         Assert.Equal(1, run.Profile.WinPVPTimes);
     }
 
