@@ -97,7 +97,7 @@ public class AnswerRow : MonoBehaviour
 
     public void SetHint(int count)
     {
-        hint_num = Mathf.Clamp(count, 0, txts.Count);
+        hint_num = count;
         for (int i = 0; i < hint_num; i++)
         {
             Reveal(i);
@@ -111,10 +111,6 @@ public class AnswerRow : MonoBehaviour
 
     public void DoHint()
     {
-        if (isAllHintted())
-        {
-            return;
-        }
         Reveal(hint_num);
         gos[hint_num].transform.DOScale(1.3f, 0.15f);
         gos[hint_num].transform.DOScale(1f, 0.15f).SetDelay(0.15f);
