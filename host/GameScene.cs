@@ -44,15 +44,10 @@ public class GameScene
         return scene;
     }
 
-    /// <summary>The program ends: PlayerPrefs are written, as the player does on quit.</summary>
+    /// <summary>The program ends: OnApplicationQuit, then PlayerPrefs are written, as the player does on quit.</summary>
     public void Quit()
     {
-        foreach (MonoBehaviour mb in canvas.GetComponentsInChildren<MonoBehaviour>().ToList())
-        {
-            System.Reflection.MethodInfo m = mb.GetType().GetMethod("OnApplicationQuit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-            if (m != null) m.Invoke(mb, null);
-        }
-        PlayerPrefs.Save();
+        Engine.Quit();
     }
 
     /// <summary>Pointer events ("down", "drag", "up") at a screen point, to the active game panel.</summary>

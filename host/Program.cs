@@ -82,7 +82,7 @@ public static class Program
     static void Show()
     {
         listed.Clear();
-        Collect(scene.canvas.transform, "");
+        Collect(scene.canvas.transform, "", listed);
         for (int i = 0; i < listed.Count; i++)
         {
             var (path, text, button) = listed[i];
@@ -93,30 +93,28 @@ public static class Program
         }
     }
 
-    static void Collect(Transform t, string parentPath)
+    static void Collect(Transform t, string parentPath, List<(string path, Text text, Button button)> found)
     {
         if (!t.gameObject.activeSelf) return;
         string path = parentPath.Length == 0 ? t.name : parentPath + "/" + t.name;
         Text text = t.gameObject.GetComponentsInChildren<Text>().FirstOrDefault(x => x.gameObject == t.gameObject);
         Button button = t.gameObject.GetComponentsInChildren<Button>().FirstOrDefault(x => x.gameObject == t.gameObject);
-        if ((text != null && text.text.Length > 0) || button != null) listed.Add((path, text, button));
-        foreach (Transform child in t) Collect(child, path);
+        if ((text != null && text.text.Length > 0) || button != null) found.Add((path, text, button));
+        foreach (Transform child in t) Collect(child, path, found);
     }
 
     static Dictionary<string, string> Texts()
     {
-        var before = listed;
-        listed = new List<(string, Text, Button)>();
-        Collect(scene.canvas.transform, "");
+        var found = new List<(string path, Text text, Button button)>();
+        Collect(scene.canvas.transform, "", found);
         var result = new Dictionary<string, string>();
-        foreach (var (path, text, _) in listed)
+        foreach (var (path, text, _) in found)
         {
             if (text == null) continue;
             string key = path;
             for (int n = 2; result.ContainsKey(key); n++) key = path + "#" + n;
             result[key] = text.text;
         }
-        listed = before;
         return result;
     }
 

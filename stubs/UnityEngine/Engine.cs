@@ -71,6 +71,14 @@ namespace UnityEngine
                 if (root.activeInHierarchy) ActiveChanged(root, true);
         }
 
+        /// <summary>The program ends: live behaviours get OnApplicationQuit, then PlayerPrefs are written.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (mb.live) Call(mb, "OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+
         /// <summary>Runs an action at the end of the next frame (a reply that comes later).</summary>
         public static void Defer(Action action) { deferred.Add(action); }
 
