@@ -33,7 +33,7 @@ public class GameScene
         "ButterflyHelp", "RewardAdDone", "FreeHint", "DailyHelp", "DailyPause"
     };
 
-    /// <summary>A new run of the program: the engine starts over and the scene loads.</summary>
+    /// <summary>A new run of the program: the engine starts over, the scene loads and its first frame (every Start) runs.</summary>
     public static GameScene Start()
     {
         Engine.Reset();
@@ -41,6 +41,7 @@ public class GameScene
         var scene = new GameScene();
         scene.Build();
         Engine.EndLoad(scene.canvas);
+        Engine.Step();
         return scene;
     }
 

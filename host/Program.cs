@@ -138,10 +138,20 @@ public static class Program
         return null;
     }
 
-    /// <summary>A button wired in the scene: the method on the active instance of the component.</summary>
+    /// <summary>
+    /// A button wired in the scene: a public void method with at most one parameter, on the active
+    /// instance of the component. Never the no-ads grant (only the store's IAPManager.ProcessPurchase
+    /// gives it) nor the debug panel (off in this build).
+    /// </summary>
     static void Call(string target, string[] args)
     {
         string[] parts = target.Split('.');
+        if (parts[0] == nameof(DebugSetting) || target == "OverallScript.BuyNoAds")
+        {
+            Console.WriteLine("  refused: " + (parts[0] == nameof(DebugSetting) ? "DebugSetting is the debug panel, off in this build"
+                : "only the store grants no-ads (IAPManager.ProcessPurchase)"));
+            return;
+        }
         MonoBehaviour instance = scene.canvas.GetComponentsInChildren<MonoBehaviour>(true)
             .Where(mb => mb.GetType().Name == parts[0])
             .OrderByDescending(mb => mb.gameObject.activeInHierarchy)
@@ -149,12 +159,17 @@ public static class Program
         if (instance == null) throw new ArgumentException("no " + parts[0] + " in the scene");
         if (!instance.gameObject.activeInHierarchy) throw new ArgumentException(parts[0] + " is not active");
         MethodInfo method = instance.GetType()
-            .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(m => m.Name == parts[1] && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            .GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == parts[1] && m.ReturnType == typeof(void) && m.GetParameters().Length <= 1
+                && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        if (method == null)
+        {
+            Console.WriteLine("  refused: a button calls only a public void method with at most one parameter, and " + target + " with " + args.Length + " argument(s) is none");
+            return;
+        }
         ParameterInfo[] ps = method.GetParameters();
         object[] values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-        object result = method.Invoke(instance, values);
-        if (result != null) Console.WriteLine("  = " + result);
+        method.Invoke(instance, values);
     }
 
     static object Convert(string text, Type type)

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutBack, InCirc, OutCirc, OutElastic, OutBounce }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { OutSine, OutBack, InCirc, OutCirc, OutElastic, OutBounce }
+    public enum RotateMode { Fast }
     public delegate void TweenCallback();
 
     public class Tween

@@ -18,7 +18,6 @@ namespace UTNotifications
     public class ScheduledNotification
     {
         public DateTime time;
-        public int intervalSeconds;
         public string title;
         public string text;
         public int id;
@@ -38,7 +37,7 @@ namespace UTNotifications
         public void ScheduleNotificationRepeating(DateTime triggerDateTime, int intervalSeconds, string title, string text, int id, IDictionary<string, string> userData, string notificationProfile, int badgeNumber)
         {
             scheduled.RemoveAll(n => n.id == id);
-            scheduled.Add(new ScheduledNotification { time = triggerDateTime, intervalSeconds = intervalSeconds, title = title, text = text, id = id });
+            scheduled.Add(new ScheduledNotification { time = triggerDateTime, title = title, text = text, id = id });
         }
 
         /// <summary>Raised by a test or the start: the scheduled notification with this id arrives.</summary>
@@ -122,7 +121,7 @@ public static class AdinCube
     public static class Banner
     {
         public enum Size { BANNER }
-        public enum Position { TOP, BOTTOM }
+        public enum Position { BOTTOM }
         public static void Show(Size size, Position position) { Record("Banner.Show"); }
         public static void Hide() { Record("Banner.Hide"); }
     }

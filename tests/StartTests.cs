@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 public class StartTests
@@ -13,5 +15,26 @@ public class StartTests
         Assert.Equal("Apprentice", run.UI.panelMain.txt_userTitle.text);
         Assert.Contains(run.UI.popups[2], run.UI.list_active_popup);
         Assert.True(run.UI.popups[2].gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void StartCallsOnlyWhatASceneButtonCallsAndNeverThePurchaseGrant()
+    {
+        new GameRun();
+        TextReader stdin = Console.In;
+        TextWriter stdout = Console.Out;
+        var output = new StringWriter();
+        Console.SetIn(new StringReader("call OverallScript.ShowRewardVedio 0\ncall OverallScript.BuyNoAds\ncall OverallScript.AddCoin 7000\ncall DebugSetting.ClearAdsTimes\nquit\n"));
+        Console.SetOut(output);
+        int exit;
+        try { exit = Program.Main(); }
+        finally { Console.SetIn(stdin); Console.SetOut(stdout); }
+
+        Profile profile = OverallScript.self.profile;
+        Assert.Equal(0, exit);
+        Assert.Equal(3, output.ToString().Split("refused:").Length - 1);
+        Assert.False(profile.has_noAds);
+        Assert.Equal(200, profile.coins);
+        Assert.Equal(1, profile.watchAd_count);
     }
 }

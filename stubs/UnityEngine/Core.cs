@@ -16,7 +16,7 @@ namespace UnityEngine
         public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {

@@ -39,7 +39,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum Type { Filled }
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1f;
@@ -115,7 +115,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IDragHandler { void OnDrag(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp }
 
     public class EventTrigger : MonoBehaviour
     {
