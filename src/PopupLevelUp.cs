@@ -20,10 +20,10 @@ public class PopupLevelUp : PopupBase {
     }
 
     /// <summary>
-    /// Does not hide the popup itself. close_action decides what happens, and nothing happens when
-    /// it is null.
+    /// Hides the popup, then runs close_action when there is one.
     /// </summary>
     public void OnBtnClose() {
+        Hide();
         if (close_action != null) {
             close_action();
         }

@@ -68,7 +68,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void PackEndPlaysTheUnlockSequenceAndPickerEndShowsLevelUpFirst()
+    public void PackEndPlaysTheUnlockSequence()
     {
         var run = new GameRun();
         run.SetProgress(0, 0, 3);
@@ -82,7 +82,12 @@ public class LevelTests
         Assert.False(run.UI.panelLevelGroup.cover.activeSelf);
         Assert.True(Pickers(run)[0].packs[0].img_complete.enabled);
         Assert.True(Pickers(run)[0].packs[1].img_go.enabled);
+    }
 
+    [Fact]
+    public void PickerEndShowsLevelUpWhichBackClosesBeforeTheUnlockSequence()
+    {
+        var run = new GameRun();
         run.SetProgress(0, 1, 3);
         run.ContinuePlay();
         run.SolveLevel();
@@ -91,9 +96,15 @@ public class LevelTests
         Assert.True(run.Showing((int)UIPopup.LEVEL_UP));
         Assert.Contains("Baker", levelUp.txt_content.text);
         Assert.False(run.UI.panelLevelGroup.gameObject.activeInHierarchy);
-        levelUp.OnBtnClose();
-        run.Wait(0.1f);
+
+        run.Key(KeyCode.Escape);
+        Assert.False(run.Showing((int)UIPopup.LEVEL_UP));
         Assert.True(run.UI.panelLevelGroup.cover.activeSelf);
+        run.Wait(9);
+        Assert.False(run.UI.panelLevelGroup.cover.activeSelf);
+        Assert.False(levelUp.gameObject.activeSelf);
+        run.Key(KeyCode.Escape);
+        Assert.Same(run.UI.panelMain, run.UI.active_panel);
     }
 
     [Fact]
