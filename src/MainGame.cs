@@ -1542,7 +1542,10 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
 
     IEnumerator StepGingerMan_Later()
     {
+        int eatenWord = gingerWordInd;
         yield return new WaitForSeconds(0.7f);
+        // Nothing to eat once the bread has left this word (caught, or jumped) during the wait.
+        if (gingerWordInd != eatenWord) yield break;
 
         //Play Effect:
         answer_rows[gingerWordInd].breads[gingerInWordStep].gameObject.SetActive(false);
@@ -1709,7 +1712,7 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
 
     }
 
-    bool CanHint()
+    public bool CanHint()
     {
         //current word is -1 or out of range
         if (butterflyWord < 0 || butterflyWord >= sd_level.answers.Count)
@@ -1738,8 +1741,6 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         int targetedInd = butterfly_availableIndex[randInd];
         butterflyStep = targetedInd;
         butterfly_availableIndex.Remove(targetedInd);
-
-        OverallScript.self.profile.HintUsed++;
 
         Singleton<SFXManager>.self.PlaySFX(SFXManager.SID9_hint);
         // Saving happens before the reveal tween, with the chosen cell already removed from the

@@ -477,7 +477,7 @@ public class OverallScript : XMonoBehaviour
     [XAttribute]
     void RewardVedioFinish()
     {
-        mainGame.DoHint();
+        if (mainGame.CanHint()) mainGame.DoHint();
         AnalyticManager.self.RecordPlayFreeHintTimes();
     }
     

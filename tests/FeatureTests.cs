@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Mgr;
 using UnityEngine;
@@ -96,6 +97,58 @@ public class FeatureTests
         Assert.Equal(second, run.Profile.butterfly_word);
         Assert.Equal(status.Replace('?', ' ').Replace(" ", ""), Shown(rows.Single(r => r.Content == second)));
         Assert.True(rows.Single(r => r.Content == first).completed);
+    }
+
+    [Fact]
+    public void AHintOnAButterflyLevelCountsOnceAndTheButterflysOwnRevealNot()
+    {
+        var run = new GameRun();
+        run.SetProgress(0, 0, 4);
+        run.ContinuePlay();
+        Assert.Equal(0, run.Profile.HintUsed);
+
+        run.Overall.mainGame.Hint();
+        Assert.Equal(1, run.Profile.HintUsed);
+    }
+
+    [Fact]
+    public void FreeHintAfterTheButterflysWordIsRevealedRevealsACellOfAnotherWord()
+    {
+        var run = new GameRun();
+        run.SetProgress(0, 0, 4);
+        run.ContinuePlay();
+        run.Profile.coins = 1000;
+        var rows = run.Overall.mainGame.answerGroup.answer_rows;
+        AnswerRow butterflyRow = rows.Single(r => r.Content == run.Profile.butterfly_word);
+        while (Shown(butterflyRow).Length < butterflyRow.Content.Length)
+        {
+            run.Overall.mainGame.Hint();
+            run.Wait(1);
+        }
+        int shown = rows.Sum(r => Shown(r).Length);
+
+        run.Overall.ShowRewardVedio(0);
+        run.Wait(1);
+
+        Assert.Equal(shown + 1, rows.Sum(r => Shown(r).Length));
+        Assert.NotEqual(butterflyRow.Content, run.Profile.butterfly_word);
+    }
+
+    [Fact]
+    public void GingerbreadCaughtWhileEatingLeavesNoDelayedStep()
+    {
+        var run = new GameRun();
+        run.Profile.suspen_globalId = 4;
+        run.Profile.suspen_words = new List<string> { "PAN", "SPA", "SNAP", "PANS" };
+        run.Profile.gingerWord = "SPAN";
+        run.SetProgress(0, 0, 3);
+        run.ContinuePlay();
+
+        run.Swipe("NAP");
+        run.Swipe("SPAN");
+        run.Wait(3);
+
+        Assert.True(run.Showing((int)UIPopup.LEVEL_COMPLETE));
     }
 
     [Fact]
