@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
@@ -20,11 +21,12 @@ public class StartTests
     [Fact]
     public void StartCallsOnlyWhatASceneButtonCallsAndNeverThePurchaseGrant()
     {
-        new GameRun();
+        string today = Profile.GetDay(DateTime.Now).ToString();
+        new GameRun(new Dictionary<string, string> { { "watchAd_lastDay", today }, { "watchAd_count", "1" } });
         TextReader stdin = Console.In;
         TextWriter stdout = Console.Out;
         var output = new StringWriter();
-        Console.SetIn(new StringReader("call OverallScript.ShowRewardVedio 0\ncall OverallScript.BuyNoAds\ncall OverallScript.AddCoin 7000\ncall DebugSetting.ClearAdsTimes\nquit\n"));
+        Console.SetIn(new StringReader("call OverallScript.BuyNoAds\ncall OverallScript.AddCoin 7000\ncall DebugSetting.ClearAdsTimes\nquit\n"));
         Console.SetOut(output);
         int exit;
         try { exit = Program.Main(); }
