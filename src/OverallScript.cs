@@ -507,7 +507,7 @@ public class OverallScript : XMonoBehaviour
 
     void OnApplicationQuit()
     {
-        profile.SaveGame();
+        profile.SaveGameNew();
         
     }
 

@@ -88,6 +88,7 @@ public class PanelMain : PanelBase
 		dcButton.Render();
 		
 		FillUserPhoto();
+		ShowNovicesPackage();
 
         // NovicesPackage is a format string whose {0} receives the package worth.
         NextTimeLabel.text = string.Format(LanguageSetting.Inst.NovicesPackage, DataTable.Inst.NovicesPackageWorth);
@@ -233,7 +234,7 @@ public class PanelMain : PanelBase
 	}
 	void OnDisable()
 	{
-		CancelInvoke("CountDown");
+		CancelInvoke("ShowNovicesPackage");
 	}
 
 	public void OnClickNovicesBtn()

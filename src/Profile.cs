@@ -168,10 +168,10 @@ public class Profile : GameSave
     }
 
     /// <summary>
-    /// Writes every field and then flushes PlayerPrefs. It runs only through the countdown in
-    /// Update, never straight from SaveGame.
+    /// Writes every field and then flushes PlayerPrefs. It runs through the countdown in Update,
+    /// never straight from SaveGame, and at once on quit, which no frame follows.
     /// </summary>
-    private void SaveGameNew()
+    public void SaveGameNew()
     {
         Debug.Log("SaveGameNew");
         SaveValue(coins, "coins");

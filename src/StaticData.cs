@@ -45,7 +45,8 @@ public class StaticData : wuxingogo.Runtime.XScriptableObject
         TextAsset ta = null;
 
         // A player who has purchased gets the other word file and prefix "B_". The choice is made
-        // once, when Init runs.
+        // each time the levels are parsed: when Init runs, and again once a purchased profile
+        // has loaded.
         if (OverallScript.self.profile.HasPurchased)
         {
             ta = Data.DataTable.Inst.HardWord;

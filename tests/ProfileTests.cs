@@ -39,6 +39,53 @@ public class ProfileTests
     }
 
     [Fact]
+    public void TheLastAchievementStepPaysThenShowsCompleted()
+    {
+        var run = new GameRun();
+        List<int> table = Data.DataTable.Inst.UseHintRewardTable;
+        run.Profile.HintUsed = table[table.Count - 1];
+        run.Profile.HintUsedReward = table.Count - 1;
+        run.UI.panelMain.Show();
+        AchievementManager page = run.Overall.AchievementMgr;
+        page.gameObject.SetActive(true);
+        int i = page.UseHintIndex;
+        Assert.True(page.rewardBtn[i].gameObject.activeSelf);
+        Assert.True(page.rewardBtn[i].interactable);
+        int coins = run.Profile.coins;
+
+        page.rewardBtn[i].onClick.Invoke();
+
+        Assert.Equal(coins + Data.DataTable.Inst.ArchievementReward, run.Profile.coins);
+        Assert.False(page.rewardBtn[i].gameObject.activeSelf);
+        Assert.True(page.CompleteImg[i].activeSelf);
+    }
+
+    [Fact]
+    public void LevelTimeCountsOnceAfterALevelWasLeftForTheMenu()
+    {
+        var run = new GameRun();
+        run.ContinuePlay();
+        ((PopupSetting)run.Popup((int)UIPopup.PAUSED)).OnBtn_ToMain();
+        run.Wait(2);
+        run.ContinuePlay();
+        run.Wait(5);
+        Assert.InRange(run.Profile.LevelSpentTime, 6, 8);
+    }
+
+    [Fact]
+    public void QuittingRightAfterAChangeKeepsIt()
+    {
+        var run = new GameRun();
+        int coins = run.Profile.coins;
+        ((Popup_DailyBonus)run.Popup(2)).OnBtn_Get();
+
+        run.Restart();
+
+        Assert.Equal(coins + Data.DataTable.Inst.DailyLoginCoin[0], run.Profile.coins);
+        Assert.False(run.Showing(2));
+    }
+
+    [Fact]
     public void LevelTimeWordsAndLoginsAreCounted()
     {
         var run = new GameRun();
@@ -66,19 +113,22 @@ public class ProfileTests
         var run = new GameRun();
         PanelMain main = run.UI.panelMain;
         int coins = run.Profile.coins;
-        main.ShowNovicesPackage();
+        Assert.True(main.NovicesParent.activeSelf);
         Assert.StartsWith("23:", main.NovicesCDLabel.text);
         main.OnClickNovicesBtn();
         Assert.Equal(1, main.NextTimeGroup.alpha);
         Assert.Equal(coins, run.Profile.coins);
 
         run.Profile.TrioPkgTime = DateTime.Now.AddMinutes(-1);
-        main.ShowNovicesPackage();
+        main.Show();
         Assert.Equal("Receive", main.NovicesCDLabel.text);
         main.OnClickNovicesBtn();
         main.OnClickNovicesBtn();
         Assert.Equal(coins + Data.DataTable.Inst.NovicesPackageCoin, run.Profile.coins);
         Assert.True(run.Profile.isReceiveTiroPkg);
+
+        run.SaveAndRestart();
+        Assert.False(run.UI.panelMain.NovicesParent.activeSelf);
     }
 
     [Fact]

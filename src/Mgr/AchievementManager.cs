@@ -61,10 +61,12 @@ namespace Mgr
 
         #region Data Statistic
         /// <summary>
-        /// Repeats once per second; CancelInvoke in FinishLevel is what stops it.
+        /// Repeats once per second; CancelInvoke in FinishLevel stops it, and a level started again
+        /// replaces the earlier one's.
         /// </summary>
         public void OnLevelContinueOrStart()
         {
+            CancelInvoke("UpdateLevelTime");
             InvokeRepeating("UpdateLevelTime", 1, 1);
             // Without this reset, time from an earlier level would count toward this one.
             profile.LevelSpentTime = 0;//唯一初始化地方
@@ -307,9 +309,7 @@ namespace Mgr
 
             AllKindofArchivImg[index].sprite = ArchievementSprite[index];
 
-            // The last threshold is never claimable; with four entries only three rewards can be
-            // claimed.
-            if (receivedValue >= rewardValue.Count - 1)
+            if (receivedValue >= rewardValue.Count)
             {
                 rewardBtn[index].gameObject.SetActive(false);
                 CompleteImg[index].gameObject.SetActive(true);
