@@ -54,6 +54,7 @@ public static class Program
             case "click":
                 Button button = listed[int.Parse(words[1]) - 1].button;
                 if (button == null) throw new ArgumentException("entry " + words[1] + " is not a button");
+                if (!button.gameObject.activeInHierarchy) throw new ArgumentException("the button is no longer shown");
                 if (!button.interactable) throw new ArgumentException("the button is not interactable");
                 button.onClick.Invoke();
                 break;
