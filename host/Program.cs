@@ -147,10 +147,11 @@ public static class Program
     static void Call(string target, string[] args)
     {
         string[] parts = target.Split('.');
-        if (parts[0] == nameof(DebugSetting) || target == "OverallScript.BuyNoAds")
+        string refused = parts[0] == nameof(DebugSetting) ? "DebugSetting is the debug panel, off in this build"
+            : target == "OverallScript.BuyNoAds" ? "only the store grants no-ads (IAPManager.ProcessPurchase)" : null;
+        if (refused != null)
         {
-            Console.WriteLine("  refused: " + (parts[0] == nameof(DebugSetting) ? "DebugSetting is the debug panel, off in this build"
-                : "only the store grants no-ads (IAPManager.ProcessPurchase)"));
+            Console.WriteLine("  refused: " + refused);
             return;
         }
         MonoBehaviour instance = scene.canvas.GetComponentsInChildren<MonoBehaviour>(true)
