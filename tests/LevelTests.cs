@@ -94,7 +94,7 @@ public class LevelTests
         ((PopupLevelComplete)run.Popup(0)).OnClk_Continue();
         var levelUp = (PopupLevelUp)run.Popup((int)UIPopup.LEVEL_UP);
         Assert.True(run.Showing((int)UIPopup.LEVEL_UP));
-        Assert.Contains("Baker", levelUp.txt_content.text);
+        Assert.Contains("Promoted to Junior Baker.", levelUp.txt_content.text);
         Assert.False(run.UI.panelLevelGroup.gameObject.activeInHierarchy);
 
         run.Key(KeyCode.Escape);

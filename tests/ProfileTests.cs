@@ -162,7 +162,7 @@ public class ProfileTests
         Assert.Equal(day, run.Profile.dc_firstDay);
         Assert.Equal("Baker Bob", run.Profile.UserName);
         Assert.Equal("Pastry Chef", StaticData.self.pickers[0].name);
-        Assert.Equal("Master Baker", run.UI.panelMain.txt_userTitle.text);
+        Assert.Equal("Master", run.UI.panelMain.txt_userTitle.text);
         Assert.Equal("777", run.UI.txt_coin.text);
     }
 
