@@ -110,6 +110,9 @@ public class GameScene
 
         uis.panelMain = Add<PanelMain>("PanelMain", ui);
         uis.panelMain.UserPhoto = Blanks<Sprite>(6, "photo");
+        Transform novices = (uis.panelMain.NovicesParent = Child("NovicesParent", uis.panelMain.transform)).transform;
+        uis.panelMain.NovicesBtn = Add<Button>("NovicesBtn", novices);
+        uis.panelMain.NovicesCDLabel = Add<Text>("NovicesCDLabel", novices);
         uis.panelLevelGroup = Add<PanelLevelGroup>("PanelLevelGroup", ui, false);
         uis.panelDaily = Add<Panel_Daily>("PanelDaily", ui, false);
         uis.panelGameMain = overall.mainGame = BuildMainGame(ui);

@@ -128,7 +128,7 @@ public class ProfileTests
         Assert.True(run.Profile.isReceiveTiroPkg);
 
         run.SaveAndRestart();
-        Assert.False(run.UI.panelMain.NovicesParent.activeSelf);
+        Assert.False(run.UI.panelMain.NovicesBtn.gameObject.activeInHierarchy);
     }
 
     [Fact]
