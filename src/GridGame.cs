@@ -287,7 +287,8 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
 
                     bool y_diff = Mathf.Abs(last_y - ind_y) <= 1;
                     bool x_diff = Mathf.Abs(last_x - ind_x) <= 1;
-                    if (y_diff && x_diff)
+                    // With no letter yet (pressed outside the letters), any letter starts the word.
+                    if (lastInd < 0 || (y_diff && x_diff))
                     {
                         XLogger.Log(" Drag i : " + i + " , lastInd " + lastInd);
                         drag_session_inds.Add(i);

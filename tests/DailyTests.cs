@@ -70,6 +70,13 @@ public class DailyTests
         run.scene.Pointer("drag", o);
         Assert.Equal("CO", run.Overall.gridGame.tempLetters.tempLettertxt.text);
         run.scene.Pointer("up", o);
+
+        // Pressed outside the letters, the first letter dragged onto starts the word wherever it is.
+        UnityEngine.Vector2 t = letters.First(l => l.letter == 'T').transform.position;
+        run.scene.Pointer("down", new UnityEngine.Vector2(540, 1500));
+        run.scene.Pointer("drag", t);
+        Assert.Equal("T", run.Overall.gridGame.tempLetters.tempLettertxt.text);
+        run.scene.Pointer("up", t);
     }
 
     [Fact]
