@@ -40,7 +40,7 @@ public class PVPResultPanel : PanelBase
         }
     }
     [XAttribute]
-    public void Show()
+    public override void Show()
     {
         Clear();
         gameObject.SetActive(true);
@@ -62,7 +62,7 @@ public class PVPResultPanel : PanelBase
                 }
                 else
                 {
-                    return 1;
+                    return f.Score < v.Score ? 1 : 0;
                 }
             });
         // Dense ranking: tied scores share a rank and the next score takes the following one, e.g.

@@ -123,6 +123,12 @@ public class PVPTests
         Assert.True(result.gameObject.activeInHierarchy);
         Assert.Equal(LanguageSetting.Inst.PVPFail, result.ResultLabel.text);
         Assert.Equal(coins, run.Profile.coins);
+
+        // Shown again through a PanelBase reference, as UIScript shows panels, it ranks again.
+        result.gameObject.SetActive(false);
+        result.ResultLabel.text = string.Empty;
+        ((PanelBase)result).Show();
+        Assert.Equal(LanguageSetting.Inst.PVPFail, result.ResultLabel.text);
     }
 
     [Fact]
