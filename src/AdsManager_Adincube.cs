@@ -79,16 +79,16 @@ public class AdsManager_Adincube : AdsManager {
     }
 
     /// <summary>
-    /// A set OnRewardVedioFinish replaces the default handling: the counters, the popup and the
-    /// reset of isShowingVedioAds are all skipped.
+    /// A set OnRewardVedioFinish replaces the default handling: the counters and the popup are
+    /// skipped. Either way the video is no longer playing.
     /// </summary>
     void OnPlayVedioAdsFinish() {
+        isShowingVedioAds = false;
         if (OnRewardVedioFinish == null) {
             Debug.Log(Prefix + "OnPlayVedioAdsFinish");
             OverallScript.self.profile.watchAd_count += 1;
             OverallScript.self.profile.PlayAdsTimes += 1;
             OverallScript.self.uis.ShowPopup(UIPopup.RewardAdDone);
-            isShowingVedioAds = false;
         } else {
             OnRewardVedioFinish.Invoke();
         }

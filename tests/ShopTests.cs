@@ -132,10 +132,19 @@ public class ShopTests
         run.Overall.ads.ShowPic();
         Assert.Equal(new[] { "Banner.Show", "Interstitial.Show" }, AdinCube.calls);
 
+        // A reward video that ends in a caller's own finish action no longer holds back the
+        // interstitial on the return to the app.
+        run.Profile.last_AdsTime = DateTime.MinValue;
+        run.Overall.ads.OnRewardVedioFinish = () => { };
+        run.Overall.ads.ShowReward();
+        run.Overall.ads.ShowAppBackPic();
+        Assert.Equal("Interstitial.Show", AdinCube.calls.Last());
+
         run.Profile.has_noAds = true;
         run.Profile.last_AdsTime = DateTime.MinValue;
+        AdinCube.calls.Clear();
         run.Overall.ads.ShowBanner();
         run.Overall.ads.ShowPic();
-        Assert.Equal(2, AdinCube.calls.Count);
+        Assert.Empty(AdinCube.calls);
     }
 }
