@@ -261,9 +261,9 @@ public class PanelMain : PanelBase
 		}
 		else
 		{	
-			// Clears every DOTween tween, not only this fade. The hint then shows at full alpha
-			// and fades out over 1 s after a 2 s delay.
-			DOTween.Clear(true);
+			// Stops the hint's earlier fade. The hint then shows at full alpha and fades out over
+			// 1 s after a 2 s delay.
+			NextTimeGroup.DOKill();
             NextTimeGroup.alpha = 1;
 			XLogger.Log("NextTimeGroup.DOKill");
 			NextTimeGroup.DOFade(0, 1f).SetDelay(2);

@@ -115,9 +115,13 @@ public class ProfileTests
         int coins = run.Profile.coins;
         Assert.True(main.NovicesParent.activeSelf);
         Assert.StartsWith("23:", main.NovicesCDLabel.text);
+        run.UI.OnBtn_Setting();
         main.OnClickNovicesBtn();
         Assert.Equal(1, main.NextTimeGroup.alpha);
         Assert.Equal(coins, run.Profile.coins);
+        run.Wait(1);
+        // Only the hint's own fade is restarted: the popup shown just before still drops in.
+        Assert.Equal(0, run.Popup(3).transform.localPosition.y);
 
         run.Profile.TrioPkgTime = DateTime.Now.AddMinutes(-1);
         main.Show();
