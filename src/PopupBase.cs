@@ -46,6 +46,16 @@ public class PopupBase : XMonoBehaviour
             cg.DOFade(0, 0f);
             cg.DOFade(1, 0.4f);
         }
+        else
+        {
+            // Shown at once: in place and opaque, also after a hide moved it off and faded it.
+            transform.DOKill();
+            cg.DOKill();
+            Vector3 v = transform.localPosition;
+            v.y = 0;
+            transform.localPosition = v;
+            cg.alpha = 1;
+        }
 
         //插入弹框列表
         print("adding " + this);

@@ -142,5 +142,13 @@ public class MenuTests
 
         run.Overall.share.callback();
         Assert.True(run.Showing((int)UIPopup.SHARE));
+
+        // A popup hidden, then shown again without its animation, is back in place and opaque.
+        PopupBase intro = run.Popup(6);
+        intro.Hide();
+        run.Wait(1);
+        intro.Show(false);
+        Assert.Equal(0, intro.transform.localPosition.y);
+        Assert.Equal(1, intro.cg.alpha);
     }
 }
