@@ -110,6 +110,14 @@ public class LevelSelectUnit : XMonoBehaviour
 
 	public void GenLetter(SD_Level level)
 	{
+		// A unit rendered again replaces its letters instead of adding another set.
+		foreach (Transform old in tiny_container)
+		{
+			if (old != tp_tinyLetter.transform)
+			{
+				Destroy(old.gameObject);
+			}
+		}
 		float radius = 60;
 		// Letters sit on a circle of radius 60 with a random start angle of 0–180°. There is one
 		// position per letter.

@@ -57,6 +57,10 @@ public class LevelTests
         Assert.Equal(5, levels.Length);
         Assert.False(levels[0].img_lock.enabled);
         Assert.True(levels[1].img_lock.enabled);
+        // A unit rendered again keeps a single set of letters.
+        levels[0].RenderLevel(0, 0, 0);
+        run.Wait(0.1f);
+        Assert.Equal(StaticData.self.TryGetLevel(0, 0, 0).all_letters.Length, levels[0].tiny_container.childCount);
         levels[1].btn_play.onClick.Invoke();
         Assert.Equal(LanguageSetting.Inst.CompletePreviousLevel2, ((PopupInfo)run.Popup(5)).txt.text);
 
