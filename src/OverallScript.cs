@@ -76,6 +76,12 @@ public class OverallScript : XMonoBehaviour
         {
             debug.Init();
         }
+        else
+        {
+            // Without a DebugSetting on the object, one with every switch off takes its place, so
+            // the switches read below and in the other scripts are off rather than missing.
+            debug = gameObject.AddComponent<DebugSetting>();
+        }
 
         XLogger.Log("Overall Script ====== 2");
 
