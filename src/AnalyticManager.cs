@@ -94,9 +94,8 @@ public class AnalyticManager : XMonoBehaviour {
     }
 
     public void RecordShop(float dollar, string itemId) {
-        // The amount is sent in cents: 1.5 dollars becomes 150. The cast truncates instead of
-        // rounding.
-        GameAnalyticsSDK.GameAnalytics.NewBusinessEvent("USD", (int)(dollar * 100), "coinPack", itemId, "shop");
+        // The amount is sent in cents, rounded: 1.5 dollars becomes 150 and 4.99 becomes 499.
+        GameAnalyticsSDK.GameAnalytics.NewBusinessEvent("USD", Mathf.RoundToInt(dollar * 100), "coinPack", itemId, "shop");
     }
 
     public void RecordShop_StarterKit() {

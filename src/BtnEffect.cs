@@ -66,7 +66,7 @@ public class BtnEffect : MonoBehaviour
 
 		float lerpScale = Mathf.Lerp(base_scale, targetScale, lerpValue);
 
-		transform.localScale = new Vector2(lerpScale, lerpScale);
+		transform.localScale = new Vector3(lerpScale, lerpScale, 1);
 
 		Color lerpColor = Color.Lerp(Color.white, targetColor, lerpValue);
 

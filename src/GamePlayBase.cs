@@ -12,8 +12,8 @@ public class GamePlayBase : PanelBase
 	[XAttribute]
 	public void ShowEncourage(int ind)
 	{
-		StopCoroutine(proc_ShowEncourage(ind));
-		StartCoroutine(proc_ShowEncourage(ind));
+		StopCoroutine("proc_ShowEncourage");
+		StartCoroutine("proc_ShowEncourage", ind);
 	}
 
 	public void HideEncourage()

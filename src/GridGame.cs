@@ -542,8 +542,12 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             return;
         }
 
-        OverallScript.self.CostCoin(Data.DataTable.Inst.HintCost);
-        DoHint();
+        // Paid only when a row still has a letter to reveal.
+        if (answer_rows.Exists(row => !row.completed && !row.isAllHintted()))
+        {
+            OverallScript.self.CostCoin(Data.DataTable.Inst.HintCost);
+            DoHint();
+        }
     }
 
     public void DoHint()

@@ -112,7 +112,7 @@ public class LanguageSetting : XScriptableObject
         {
             return StarterSpecial;
         }
-        if (content.Equals("NoAds"))
+        if (content.Equals("No Ads"))
             return NoAds;
         return content;
     }

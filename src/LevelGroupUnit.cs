@@ -112,7 +112,7 @@ public class LevelGroupUnit : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 
 		img_light.gameObject.SetActive(true);
-		img_light.transform.DORotate(new Vector3(0, 360, 0), 3, RotateMode.Fast);
+		img_light.transform.DORotate(new Vector3(0, 360, 0), 3, RotateMode.FastBeyond360);
 		img_light.DOFade(0, 1).SetDelay(2);
 		yield return new WaitForSeconds(3);
 		img_light.gameObject.SetActive(false);

@@ -42,10 +42,8 @@ public class SD_Level
                     Debug.LogWarning("关卡数据错误: impossible answer (" + word + ") in level: " + pickername + " = " + packname + " = " + ind);
                     return;
                 }
-                // string.Remove returns a new string and the result is dropped, so lstr never
-                // shrinks. Each letter is checked only for presence, not for how many times it
-                // appears.
-                lstr.Remove(index);
+                // Each letter used is taken out, so a letter counts as often as the level has it.
+                lstr = lstr.Remove(index, 1);
             }
         }
 

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public enum Ease { OutSine, OutBack, InCirc, OutCirc, OutElastic, OutBounce }
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
     public delegate void TweenCallback();
 
     public class Tween
