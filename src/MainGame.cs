@@ -360,7 +360,7 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
                     // reference cell. For example, cellSize 95 gives a scale of 0.5.
                     gingerAniSize = answerGroup.cellSize / 190;
                     gingerAni.gameObject.SetActive(true);
-                    gingerAni.transform.localScale = new Vector2(this.gingerAniSize, this.gingerAniSize);
+                    gingerAni.transform.localScale = new Vector3(this.gingerAniSize, this.gingerAniSize, 1);
 
                     answer_rows[gingerWordInd].SetAsFlyDonut(gingerInWordStep);
                     UpdateGingerMan();
