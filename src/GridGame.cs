@@ -201,7 +201,7 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
         {
             return;
         }
-        float sq_lid = 40 * 40 * letterScale * letterScale;
+        float sq_lid = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
 
         for (int i = 0; i < letters.Count; i++)
         {
@@ -240,7 +240,7 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             return;
         }
 
-        float sq_lid = 40 * 40 * letterScale * letterScale;
+        float sq_lid = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
         int lastInd = -1;
         if (drag_session_inds.Count > 0)
         {
@@ -492,7 +492,7 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
         Singleton<SFXManager>.self.PlaySFX(SFXManager.SID11_levelWin);
         yield return new WaitForSeconds(1.2f);
         OverallScript.self.uis.ShowPopup(UIPopup.LEVEL_COMPLETE);
-        PopupLevelComplete plc = OverallScript.self.uis.popups[0] as PopupLevelComplete;
+        PopupLevelComplete plc = OverallScript.self.uis.popups[(int)UIPopup.LEVEL_COMPLETE] as PopupLevelComplete;
         plc.LoadForDaily(indayInd);
 
         AnalyticManager.self.SetDailyLevelComplete();

@@ -141,7 +141,7 @@ public class IAPManager : IStoreListener
                     OverallScript.self.BuyNoAds();
                     OverallScript.self.uis.ShowInfo(msg);
                     Singleton<SFXManager>.self.PlaySFX(SFXManager.SID13_purchase);
-                    (OverallScript.self.uis.popups[1] as PopupShop).RefreshState();
+                    (OverallScript.self.uis.popups[(int)UIPopup.SHOP] as PopupShop).RefreshState();
 
 
 
@@ -158,7 +158,7 @@ public class IAPManager : IStoreListener
                         OverallScript.self.AddCoin(item.value1, true);
                         OverallScript.self.uis.ShowInfo(msg);
                         Singleton<SFXManager>.self.PlaySFX(SFXManager.SID13_purchase);
-                        (OverallScript.self.uis.popups[1] as PopupShop).RefreshState();
+                        (OverallScript.self.uis.popups[(int)UIPopup.SHOP] as PopupShop).RefreshState();
                         profile.startKitPurchased = true;
                         profile.startKit_anyPurchased = true;
                         profile.SaveGame();
@@ -171,7 +171,7 @@ public class IAPManager : IStoreListener
                         // For already purchased, give noads
                         OverallScript.self.BuyNoAds();
 
-                        (OverallScript.self.uis.popups[1] as PopupShop).RefreshState();
+                        (OverallScript.self.uis.popups[(int)UIPopup.SHOP] as PopupShop).RefreshState();
                         profile.startKit_anyPurchased = true;
                         profile.SaveGame();
                     }

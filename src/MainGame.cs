@@ -959,8 +959,7 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         Singleton<SFXManager>.self.PlaySFX(SFXManager.SID11_levelWin);
         yield return new WaitForSeconds(1.2f);
         OverallScript.self.uis.ShowPopup(UIPopup.LEVEL_COMPLETE);
-        // Assumes ShowPopup has put the level-complete popup at index 0.
-        PopupLevelComplete lc = OverallScript.self.uis.popups[0] as PopupLevelComplete;
+        PopupLevelComplete lc = OverallScript.self.uis.popups[(int)UIPopup.LEVEL_COMPLETE] as PopupLevelComplete;
         lc.Load(cur_level, isNew);
     }
 
@@ -1120,21 +1119,21 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         // long-fail message before the shorter-fail one. Only one message shows per answer.
         if (!completedAnyLongestLetter && cur_String.Length == letter_count)
         {
-            ShowEncourage(0);
+            ShowEncourage(ExType.LONG_WORD);
             completedAnyLongestLetter = true;
             return;
         }
 
         if (corrected_count == answer_count - 1)
         {
-            ShowEncourage(1);
+            ShowEncourage(ExType.LAST_WORD);
             return;
         }
 
         if (perfectSuccessCount >= 3 && geniusCoolDown <= 0 && geniusLeft > 0)
         {
             geniusLeft--;
-            ShowEncourage(4);
+            ShowEncourage(ExType.GENIUS);
             geniusCoolDown = 4;
             return;
         }
@@ -1142,7 +1141,7 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         if (failedCount >= 6 && delicousCoolDown <= 0 && delicousLeft > 0)
         {
             delicousLeft--;
-            ShowEncourage(2);
+            ShowEncourage(ExType.DELICOUS);
             delicousCoolDown = 2;
             return;
         }
@@ -1150,7 +1149,7 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         if (failedCount >= 3 && sweetCoolDown <= 0 && sweetLeft > 0)
         {
             sweetLeft--;
-            ShowEncourage(3);
+            ShowEncourage(ExType.SWEET);
             sweetCoolDown = 2;
             return;
         }

@@ -206,7 +206,7 @@ public class UIScript : XMonoBehaviour
 	public void OnBtn_Shop()
 	{
 		AnalyticManager.self.RecordMainPanelClickEvent("shop");
-		popups[1].Show(true);
+		popups[(int)UIPopup.SHOP].Show(true);
 	}
 
 	public void OnBtn_Setting()
@@ -226,7 +226,7 @@ public class UIScript : XMonoBehaviour
 
 	public void OnBtn_Help_Calenda()
 	{
-		popups[19].Show(true);
+		popups[(int)UIPopup.DAILY_HELP].Show(true);
 	}
 
 	public void OnBtn_DailyBonus()
@@ -244,7 +244,7 @@ public class UIScript : XMonoBehaviour
 		}
 		else
 		{
-			popups[8].Show(true);
+			popups[(int)UIPopup.PAUSED].Show(true);
 		}
 	}
 
