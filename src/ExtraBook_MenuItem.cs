@@ -26,7 +26,7 @@ public class ExtraBook_MenuItem : MonoBehaviour
         float vn;
         if (total > 0)
         {
-            vn = (float)completed / (float)total;
+            vn = (float)completed / total;
            
         }
         else

@@ -411,8 +411,6 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
                 answer_rows[answeredInd].SetComplete(true);
                 ans_correctness[answeredInd] = true;
 
-                int gridLen = sd_dailylevel.answers[answeredInd].Length;
-
                 corrected_count++;
                 CheckLevelComplete();
                 foreach (int letter_ind in drag_session_inds)

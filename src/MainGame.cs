@@ -893,7 +893,6 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
                     }
 
                     //Shake flash If any:
-                    int specInd = sd_level.all_letters.IndexOf(specialLetter);
                     foreach (var item in letters)
                     {
                         char c = item.GetComponent<Letter>().letter;

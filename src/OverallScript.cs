@@ -239,7 +239,7 @@ public class OverallScript : XMonoBehaviour
 
         // Daily levels come in groups of three per day, so 10 entries give 3 rounds and the last
         // entry is never used.
-        int totalRound = (int)(StaticData.self.daily_levels.Count) / 3;
+        int totalRound = StaticData.self.daily_levels.Count / 3;
         if (totalRound <= 0)
         {
             return;
@@ -250,7 +250,7 @@ public class OverallScript : XMonoBehaviour
         // Days since the first daily day wrap around the rounds: with 3 rounds, day 7 uses round
         // 1, entries 3 to 5.
         int realHasPlayedDays = hasPlayedDays % totalRound;
-        int todayProgress = (int)self.profile.inday_progess;
+        int todayProgress = self.profile.inday_progess;
 
         int srcData = realHasPlayedDays * 3 + todayProgress;
 

@@ -256,8 +256,6 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
                 i--;
                 continue;
             }
-            int l = sd_level.answers[i].Length;
-
             dic_ans_ind.Add(sd_level.answers[i], i);
             ans_correctness.Add(false);
         }
@@ -412,11 +410,6 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
                 answer_rows[ans_ind].SetComplete(true);
                 ans_correctness[ans_ind] = true;//true for correct
 
-                int l = sd_level.answers[ans_ind].Length;
-
-
-
-
                 corrected_count++;
                 CheckLevelComplete();
 
@@ -482,7 +475,6 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
                         specialLetterFailCount = 0;
                     }
 
-                    int ind = sd_level.all_letters.IndexOf(specialLetter);
                     foreach (Text t in letters)
                     {
                         char c = t.GetComponent<Letter>().letter;
@@ -1085,7 +1077,7 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
         var positions = new Vector2[LetterCount];
         // This is the angular step in radians. For 5 letters it is 72 degrees, about 1.257
         // radians. initOffset is added straight onto this radian value.
-        float circle = (360f / (float)LetterCount) * Mathf.Deg2Rad;
+        float circle = (360f / LetterCount) * Mathf.Deg2Rad;
         for (int i = 0; i < LetterCount; i++)
         {
 

@@ -241,8 +241,7 @@ public class PVPPanel : XMonoBehaviour
             Phiz.transform.SetParent(bubble);
             // Seats 2 and 3 get a Y scale of -1. OnClickSendBtn applies the same rule to the
             // player's bubble.
-            var r = seatIndex > 1 ? true : false;
-            Phiz.transform.localScale = r == true ? new Vector3(1, -1, 1) : new Vector3(1, 1, 1);
+            Phiz.transform.localScale = seatIndex > 1 ? new Vector3(1, -1, 1) : new Vector3(1, 1, 1);
         }
         Fade(bubble.gameObject);
     }
@@ -307,8 +306,7 @@ public class PVPPanel : XMonoBehaviour
         {
             var Phiz = p[i];
             Phiz.SetParent(bubble);
-            var r = this.PlayerIndex > 1 ? true : false;
-            Phiz.transform.localScale = r == true ? new Vector3(1, -1, 1) : new Vector3(1, 1, 1);
+            Phiz.transform.localScale = this.PlayerIndex > 1 ? new Vector3(1, -1, 1) : new Vector3(1, 1, 1);
         }
         Fade(bubble.gameObject);
     }

@@ -158,7 +158,7 @@ public class Panel_Daily : PanelBase
 
         txt_barCenter.text = (counter - found_top) + "/" + ConstData.DC_REWARD_DAYS;
 
-        float vn = ((float)(counter - found_top)) / ((float)ConstData.DC_REWARD_DAYS);
+        float vn = (float)(counter - found_top) / ConstData.DC_REWARD_DAYS;
         vn = Mathf.Clamp01(vn);
         tf_bar.sizeDelta = new Vector2(vn * 640, 63f);
 

@@ -174,7 +174,7 @@ public class Popup_ExtraWordBook : PopupBase
         LayoutRebuilder.ForceRebuildLayoutImmediate(wordContainer.GetComponent<RectTransform>());
 
         right_overallProgress.text = found + "/" + res.Count;
-        float f = (float)found / (float)res.Count;
+        float f = (float)found / res.Count;
         // Any progress shows at least 10% of the bar. For example, 1 of 40 is 0.025, raised to
         // 0.1, which gives a width of 41.
         if(f<0.1f && f > 0)
