@@ -176,17 +176,17 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             // block location
             int x = i % matrix;
             int y = i / matrix;
-            float randomOff = (matrix - 1) * 0.5f;
-            Vector2 lp = new Vector2(x - randomOff, y - randomOff);
+            float centerOffset = (matrix - 1) * 0.5f;
+            Vector2 lp = new Vector2(x - centerOffset, y - centerOffset);
 
             obj.transform.localPosition = lp * cell;
 
             // block scale
 
-            Vector3 ad = new Vector3(letterScale, letterScale, letterScale);
+            Vector3 finalScale = new Vector3(letterScale, letterScale, letterScale);
          
             obj.transform.localScale = Vector3.zero;
-            obj.transform.DOBlendableScaleBy(ad, 2).SetEase(Ease.OutElastic).SetDelay(.5f);
+            obj.transform.DOBlendableScaleBy(finalScale, 2).SetEase(Ease.OutElastic).SetDelay(.5f);
             
         }
     }
@@ -201,7 +201,7 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
         {
             return;
         }
-        float sq_lid = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
+        float detectDistanceSqr = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
 
         for (int i = 0; i < letters.Count; i++)
         {
@@ -209,10 +209,10 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             {
                 continue;
             }
-            Vector2 move;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(letters[i].GetComponent<RectTransform>(), eventData.position, Camera.main, out move);
+            Vector2 outPos;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(letters[i].GetComponent<RectTransform>(), eventData.position, Camera.main, out outPos);
 
-            if (move.sqrMagnitude < sq_lid)
+            if (outPos.sqrMagnitude < detectDistanceSqr)
             {
                 drag_session_inds.Add(i);
 
@@ -240,7 +240,7 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             return;
         }
 
-        float sq_lid = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
+        float detectDistanceSqr = LETTER_TOUCH_DIS * LETTER_TOUCH_DIS * letterScale * letterScale;
         int lastInd = -1;
         if (drag_session_inds.Count > 0)
         {
@@ -253,10 +253,10 @@ public class GridGame : PanelBase, IPointerDownHandler, IPointerUpHandler, IDrag
             {
                 continue;
             }
-            Vector2 move;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(letters[i].GetComponent<RectTransform>(), eventData.position, Camera.main, out move);
+            Vector2 outPos;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(letters[i].GetComponent<RectTransform>(), eventData.position, Camera.main, out outPos);
 
-            if (move.sqrMagnitude < sq_lid)
+            if (outPos.sqrMagnitude < detectDistanceSqr)
             {
                 if (drag_session_inds.Contains(i))
                 {

@@ -770,8 +770,8 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
                     // free hint is placed on it right away.
                     if (butterflyWord == ind)
                     {
-                        bool eable = BTF_FindWord();
-                        if (eable)
+                        bool found = BTF_FindWord();
+                        if (found)
                         {
                             //complete hint
                             BTF_DoHint(false);
@@ -1320,28 +1320,28 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
             return false;
         }
 
-        var c = OverallScript.self.profile.suspen_words;
-        for (int i = 0; i < c.Count; i++)
+        var savedWords = OverallScript.self.profile.suspen_words;
+        for (int i = 0; i < savedWords.Count; i++)
         {
-            if (dic_ans_ind.ContainsKey(c[i]))
+            if (dic_ans_ind.ContainsKey(savedWords[i]))
             {
-                int ind = dic_ans_ind[c[i]];
+                int ind = dic_ans_ind[savedWords[i]];
                 ans_correctness[ind] = true;
                 corrected_count++;
                 answer_rows[ind].SetComplete(false);
             }
         }
 
-        var c2 = OverallScript.self.profile.suspen_hints;
-        for (int i = 0; i < c2.Count; i++)
+        var savedHints = OverallScript.self.profile.suspen_hints;
+        for (int i = 0; i < savedHints.Count; i++)
         {
-            string[] pp = c2[i].Split('&');
-            if (pp.Length < 2) continue;
+            string[] parts = savedHints[i].Split('&');
+            if (parts.Length < 2) continue;
 
-            string word = pp[0];
+            string word = parts[0];
             int count = 0;
             // A count that fails to parse becomes 0.
-            int.TryParse(pp[1], out count);
+            int.TryParse(parts[1], out count);
 
             if (dic_ans_ind.ContainsKey(word))
             {
@@ -1353,10 +1353,10 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         if (donutEnabled)
         {
             donut_index.Clear();
-            var c3 = OverallScript.self.profile.donut_words;
-            for (int i = 0; i < c3.Count; i++)
+            var savedDonutWords = OverallScript.self.profile.donut_words;
+            for (int i = 0; i < savedDonutWords.Count; i++)
             {
-                string word = c3[i];
+                string word = savedDonutWords[i];
 
                 if (dic_ans_ind.ContainsKey(word))
                 {
@@ -1502,8 +1502,8 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
                     gingerPad.gameObject.SetActive(true);
                     gingerAni.SetTrigger("jump");
                     gingerAni.transform.DOScale(gingerAniSize * GingerScaleOnAnswerRow, 0.4f);
-                    float xxd = answerGroup.cellSize * 0.4f;
-                    gingerAni.transform.DOLocalJump(localPos + new Vector3(-xxd, xxd), 50f, 1, 0.2f);
+                    float cornerOffset = answerGroup.cellSize * 0.4f;
+                    gingerAni.transform.DOLocalJump(localPos + new Vector3(-cornerOffset, cornerOffset), 50f, 1, 0.2f);
                 }
                 else
                 {
@@ -1715,8 +1715,8 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
         //current word is -1 or out of range
         if (butterflyWord < 0 || butterflyWord >= sd_level.answers.Count)
         {
-            bool eable = BTF_FindWord();
-            if (!eable) return false;
+            bool found = BTF_FindWord();
+            if (!found) return false;
         }
 
         //there is no avalible butterfly index for the current selected word
@@ -1725,8 +1725,8 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
             //mark the word as fully hinted
             answer_rows[butterflyWord].hint_num = answer_rows[butterflyWord].txts.Count;
 
-            bool eable = BTF_FindWord();
-            if (!eable) return false;
+            bool found = BTF_FindWord();
+            if (!found) return false;
         }
         return true;
     }
@@ -1768,9 +1768,9 @@ public class MainGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, ID
             XLogger.Break();
         }
         Vector3 base_pos = answer_rows[butterflyWord].gos[butterflyStep].transform.position;
-        Vector3 tartLocal = transform.InverseTransformPoint(base_pos);
-        float xxd = answerGroup.cellSize * 0.4f;
-        butterfly.transform.DOLocalJump(tartLocal + new Vector3(-xxd, xxd), 50, 1, 0.4f);
+        Vector3 targetLocal = transform.InverseTransformPoint(base_pos);
+        float cornerOffset = answerGroup.cellSize * 0.4f;
+        butterfly.transform.DOLocalJump(targetLocal + new Vector3(-cornerOffset, cornerOffset), 50, 1, 0.4f);
         yield return new WaitForSeconds(0.5f);
         butterfly.GetComponent<Animator>().Play("stay");
         ps_butterFly.Stop();

@@ -74,7 +74,7 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
     int delicousLeft;
     int delicousCoolDown;
 
-    List<int> availableLengt;
+    List<int> availableLength;
 
     int specialLetterFailCount;
 
@@ -564,11 +564,11 @@ public class PVEGame : GamePlayBase, IPointerDownHandler, IPointerUpHandler, IDr
         {
             letters[drag_session_inds[i]].transform.DOScale(letterScale, LETTER_SCALE_TM);
 
-            float f = 0.07f;
-            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(-35f, 0f), f);
-            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(35f, 0f), f).SetDelay(f);
-            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(-35f, 0f), f).SetDelay(f * 2f);
-            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(35f, 0f), f).SetDelay(f * 3f);
+            float tm = 0.07f;
+            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(-35f, 0f), tm);
+            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(35f, 0f), tm).SetDelay(tm);
+            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(-35f, 0f), tm).SetDelay(tm * 2f);
+            letters[drag_session_inds[i]].transform.DOBlendableLocalMoveBy(new Vector2(35f, 0f), tm).SetDelay(tm * 3f);
         }
     }
 

@@ -119,12 +119,12 @@ public class PVPResultPanel : PanelBase
                     crown.DOBlendableScaleBy(newScale, 1f).SetEase(Ease.OutElastic).SetDelay(0.5f);
                     // Tied winners split the reward, e.g. 100 across two rank-1 players gives 50
                     // each. A tie still counts as a win for the player.
-                    var o = Data.DataTable.Inst.PVPTotalReward / sortPlayer.Count;
-                    player_go.FindByName("bonus").GetComponent<Text>().text = o.ToString();
+                    var reward = Data.DataTable.Inst.PVPTotalReward / sortPlayer.Count;
+                    player_go.FindByName("bonus").GetComponent<Text>().text = reward.ToString();
                     if (p.Name == LanguageSetting.Inst.You)
                     {
                         OverallScript.self.profile.WinPVPTimes++;
-                        OverallScript.self.AddCoin(o, true);
+                        OverallScript.self.AddCoin(reward, true);
                         ResultLabel.text = LanguageSetting.Inst.PVPSuccess;
                         isWin = true;
                     }

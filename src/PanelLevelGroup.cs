@@ -95,12 +95,12 @@ public class PanelLevelGroup : PanelBase
         yield return new WaitForSeconds(0.1f);
         if (targetPicker == -1)
         {
-            int a, b, c;
+            int picker, pack, level;
             Profile p = OverallScript.self.profile;
-            bool got = MainGame.GetNextLevel(p.comp_picker, p.comp_pack, p.comp_level, out a, out b, out c);
+            bool got = MainGame.GetNextLevel(p.comp_picker, p.comp_pack, p.comp_level, out picker, out pack, out level);
             if (got)
             {
-                targetPicker = a;
+                targetPicker = picker;
             }
             else
             {

@@ -78,10 +78,10 @@ public class PanelMain : PanelBase
         base.Show();
         PlayTitleAnimation();
         PreArchNoticeUI();
-        var p = StaticData.self.GetCharacterTitle();
-        if (p != null)
+        var title = StaticData.self.GetCharacterTitle();
+        if (title != null)
         {
-            txt_userTitle.text = p;
+            txt_userTitle.text = title;
         }
 		
 		PlayUnlockPVPAnimation();

@@ -27,7 +27,7 @@ public class Popup_ExtraWordBook : PopupBase
     /// <summary>
     /// Masks for unfound words, indexed by word length minus one, from 1 to 8 characters.
     /// </summary>
-    string[] qs = new string[] { "?","??","???","????", "?????", "??????", "???????", "????????" };
+    string[] masks = new string[] { "?","??","???","????", "?????", "??????", "???????", "????????" };
     List<GameObject> lines;
 
     public override void Init()
@@ -46,10 +46,10 @@ public class Popup_ExtraWordBook : PopupBase
         {
             GameObject createObj = Instantiate(tp_menuItem, menuContainer.transform);
             createObj.SetActive(true);
-            ExtraBook_MenuItem i = createObj.GetComponent<ExtraBook_MenuItem>();
-            i.book = this;
-            i.letter = a;
-            menuItems.Add(i);
+            ExtraBook_MenuItem item = createObj.GetComponent<ExtraBook_MenuItem>();
+            item.book = this;
+            item.letter = a;
+            menuItems.Add(item);
         }
     }
 
@@ -119,7 +119,7 @@ public class Popup_ExtraWordBook : PopupBase
 
         // Letters with no words leave the right page empty and its texts unchanged.
         if (!StaticData.self.extra_wordByIndex.ContainsKey(c)) return;
-        var res = StaticData.self.extra_wordByIndex[c];
+        var words = StaticData.self.extra_wordByIndex[c];
 
         int found = 0;
 
@@ -128,7 +128,7 @@ public class Popup_ExtraWordBook : PopupBase
 
         int index = 0;
 
-        while (index < res.Count)
+        while (index < words.Count)
         {
             if (cur_line == null)
             {
@@ -141,7 +141,7 @@ public class Popup_ExtraWordBook : PopupBase
             }
 
             bool hasFound = false;
-            var word = res[index];
+            var word = words[index];
             if (OverallScript.self.profile.extra_words.Contains(word))
             {
                 hasFound = true;
@@ -151,13 +151,13 @@ public class Popup_ExtraWordBook : PopupBase
                 // Longer words are capped at the 8-mark mask. For example, length 10 gives index 7
                 // and a length of 0 gives index 0.
                 int wid = Mathf.Clamp(word.Length - 1, 0, 7);
-                word = qs[wid];
+                word = masks[wid];
             }
 
             // False means the line is full. A new line is then created and the same word is
             // retried, so index and the found count advance only after a word is placed.
-            bool res2 = cur_line.AddWord(word, hasFound);
-            if (!res2)
+            bool added = cur_line.AddWord(word, hasFound);
+            if (!added)
             {
                 cur_line = null;
                 continue;
@@ -173,8 +173,8 @@ public class Popup_ExtraWordBook : PopupBase
         // Forces the layout so the new lines are positioned this frame.
         LayoutRebuilder.ForceRebuildLayoutImmediate(wordContainer.GetComponent<RectTransform>());
 
-        right_overallProgress.text = found + "/" + res.Count;
-        float f = (float)found / res.Count;
+        right_overallProgress.text = found + "/" + words.Count;
+        float f = (float)found / words.Count;
         // Any progress shows at least 10% of the bar. For example, 1 of 40 is 0.025, raised to
         // 0.1, which gives a width of 41.
         if(f<0.1f && f > 0)
