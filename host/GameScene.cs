@@ -76,14 +76,6 @@ public class GameScene
         return Child(name, parent, active).AddComponent<T>();
     }
 
-    static RectTransform Area(string name, Transform parent, float y, float width, float height)
-    {
-        var rt = (RectTransform)Child(name, parent).transform;
-        rt.localPosition = new Vector3(0, y);
-        rt.sizeDelta = new Vector2(width, height);
-        return rt;
-    }
-
     static T[] Blanks<T>(int count, string name) where T : UnityEngine.Object, new()
     {
         return Enumerable.Range(0, count).Select(i => new T { name = name + i }).ToArray();
